@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Input;
+using Tallarex.PresentationLayer.Assets.Binding;
+
+namespace Tallarex.PresentationLayer.Assets.Commands
+{
+    public interface IDelegateCommand : ICommand
+    {
+        void Refresh();
+    }
+
+    public abstract class BaseDelegateCommand : BindableBase, IDelegateCommand
+    {
+        public abstract bool CanExecute(object parameter);
+
+        public abstract void Execute(object parameter);
+
+        private static object syncObject = new object();
+
+        private static bool isBusy;
+
+        public event EventHandler CanExecuteChanged;
+
+        /// <summary>
+        /// Setting the flag raises CanExecuteChanged on every live registered command and removes
+        /// dead references.
+        /// </summary>
+        public static bool IsBusy
+        {
+            get { lock (syncObject) { return isBusy; } }
+            set
+            {
+                lock (syncObject)
+                {
+                    isBusy = value;
+                    // Iterates a copy so dead entries can be removed during the loop.
+                    foreach (var item in list.ToArray())
+                    {
+                        if (!item.IsAlive)
+                            list.Remove(item);
+                        else
+                            ((DelegateCommand)item.Target).Refresh();
+                    }
+                }
+            }
+        }
+
+        protected static List<WeakReference> list = new List<WeakReference>();
+
+        /// <summary>
+        /// Event handlers run on the thread that calls this, including the thread that set IsBusy.
+        /// </summary>
+        public virtual void Refresh()
+        {
+            if (CanExecuteChanged != null)
+                CanExecuteChanged(this, EventArgs.Empty);
+        }
+    }
+}
