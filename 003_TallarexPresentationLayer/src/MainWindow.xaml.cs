@@ -114,6 +114,16 @@ namespace Tallarex.PresentationLayer
 
 
         /// <summary>
+        /// A click on the preview moves the selected point there; the preview is drawn at the
+        /// image's pixel size, so the position on it is the point's position on the image.
+        /// </summary>
+        private void previewImage_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            IImageHandler imageHandler = ViewModel.ImageView;
+            imageHandler.Clicked(e.GetPosition((IInputElement)sender));
+        }
+
+        /// <summary>
         /// The binding update is triggered by hand here; a box with no binding on Text is ignored.
         /// </summary>
         private void UpdateControlBindingSource(TextBox tBox)
