@@ -95,8 +95,13 @@ namespace Tallarex.Tests
         }
 
         [Fact]
-        public void AMissingFolderGivesNull()
+        public void AMissingFolderOrAFailedMoveGivesNull()
         {
+            Assert.Null(new BusinessFacade().Process(root, "results"));
+
+            // A file named ToCheck keeps the failed pig's folder from being moved there.
+            Pair("58abc", "99", "100");
+            File.WriteAllText(Path.Combine(root, "ToCheck"), "");
             Assert.Null(new BusinessFacade().Process(root, "results"));
         }
     }

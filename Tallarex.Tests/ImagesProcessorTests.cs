@@ -55,7 +55,7 @@ namespace Tallarex.Tests
             Assert.Equal("Chyba: při zpracování snímků došlo k chybě", items[1].Message);
             Assert.Null(items[1].Recognition);
             Assert.Equal("recognizer broke", items[2].Message);
-            Assert.Equal(new[] { 0, 1 / 3.0 }, progress);
+            Assert.Equal(new[] { 1 / 3.0, 2 / 3.0 }, progress);
         }
     }
 }

@@ -34,8 +34,9 @@ namespace Tallarex.BusinessLayer
 		#region Methods
 
 		/// <summary>
-		/// Returns null if the directory is missing, the processor returns null or the CSV cannot
-		/// be stored. Otherwise it returns every result, including failed ones.
+		/// Returns null if the directory is missing, the processor returns null, moving the failed
+		/// folders throws or the CSV cannot be stored. Otherwise it returns every result, including
+		/// failed ones.
 		/// </summary>
 		public List<ProcessingResult> Process(string directoryPath, string resultsName = null, System.Action<double> progressCallback = null)
 		{
@@ -87,14 +88,17 @@ namespace Tallarex.BusinessLayer
 				catch (UnauthorizedAccessException)
 				{
 					logger.Warn("Chyba: uživatel nemá práva vytvořit nebo přesouvat soubory");
+					return null;
 				}
 				catch (IOException)
 				{
 					logger.Warn("Chyba: chyba přístupu k souborovému systému");
+					return null;
 				}
 				catch (Exception ex)
 				{
 					logger.Warn("Chyba: \n" + ex.ToString());
+					return null;
 				}
 			}
 

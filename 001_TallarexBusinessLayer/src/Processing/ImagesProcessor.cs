@@ -96,9 +96,9 @@ namespace Tallarex.BusinessLayer.Processing
 
 					if (progressCallback != null)
 					{
-						// This uses the zero-based index, so with 4 items the values are 0, 0.25,
-						// 0.5 and 0.75.
-						progressCallback(i / (double)items.Count);
+						// This counts the finished item, so with 4 items the values are 0.25, 0.5,
+						// 0.75 and 1.
+						progressCallback((i + 1) / (double)items.Count);
 					}
 				}
 				catch (Exception ex)
