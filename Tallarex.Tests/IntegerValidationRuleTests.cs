@@ -33,5 +33,39 @@ namespace Tallarex.Tests
             Assert.Equal("must be greater than 5", new IntegerValidationRule("5").GreaterThan(5).DefaultMessage);
             Assert.True(new IntegerValidationRule(null, true).GreaterThanZero().IsValid);
         }
+
+        // A view model with the kinds of property that ValidationBase tracks.
+        private class Model : ValidationBase
+        {
+            public string Text { get; set; }
+            public int Number { get; set; }
+            public object Tag { get; set; }
+
+            public void Setup() { SetupDefaultValidState(() => Text, () => Number, () => Tag); }
+
+            public bool HasChangedNow() { return HasChanged(); }
+
+            public void UpdateNumberRule()
+            {
+                UpdateValidationRule(() => Number, x => new IntegerValidationRule(x).GreaterThanZero());
+            }
+        }
+
+        [Fact]
+        public void NullReferencesAndValueTypesAreTrackedAndValidated()
+        {
+            var model = new Model();
+            model.Setup();
+            // A null string is kept as empty.
+            model.Text = "";
+            Assert.False(model.HasChangedNow());
+            model.Number = 5;
+            Assert.True(model.HasChangedNow());
+
+            model.UpdateNumberRule();
+            Assert.Equal("", model["Number"]);
+            model.Number = 0;
+            Assert.Equal("must be greater than zero", model["Number"]);
+        }
     }
 }

@@ -457,6 +457,15 @@ namespace Tallarex.PresentationLayer.ViewModels
                         LoadingVisible = false;
                     }), DispatcherPriority.Background);
                 });
+
+                // A failed analysis or an unreadable results file shows an empty list and the
+                // error instead of leaving the loading overlay up.
+                task.ContinueWith(t => IocFactory.Container.Resolve<IDispatcherProvider>().CurrentDispatcher.BeginInvoke(new Action(() =>
+                {
+                    ResultsVisible = resultsView.Setup(new List<ProcessingResultViewModel>());
+                    LoadingVisible = false;
+                    System.Windows.Forms.MessageBox.Show(t.Exception.InnerException.Message, Resources.Language.FatThicknessAnalysis, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                }), DispatcherPriority.Background), TaskContinuationOptions.OnlyOnFaulted);
             }
         }
     }

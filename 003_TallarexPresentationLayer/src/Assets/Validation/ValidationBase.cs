@@ -84,9 +84,7 @@ namespace Tallarex.PresentationLayer.Assets.Validation
         protected void UpdateValidationRule(Expression<Func<object>> propertyExpr, Func<object, IValidationRule> rule)
         {
             //get binding path
-            MemberExpression memberExpression = (MemberExpression)propertyExpr.Body;
-            // Unlike AddValidationRule this cast does not unwrap a boxing conversion, so
-            // value-type properties throw here.
+            MemberExpression memberExpression = propertyExpr.Body as MemberExpression ?? ((UnaryExpression)propertyExpr.Body).Operand as MemberExpression;
             var bindingPath = memberExpression.Member.Name;
 
             RemoveValidationRule(bindingPath);
@@ -162,7 +160,8 @@ namespace Tallarex.PresentationLayer.Assets.Validation
             {
                 //clear collections
                 validProperties.Clear();
-                // Both snapshots start equal, so HasChanged is false right after this call.
+                // Both snapshots start equal, so HasChanged is false right after this call, but a
+                // null string is stored as empty and counts as changed while it stays null.
                 changedProperties.Clear();
 
                 //for each property
@@ -176,12 +175,12 @@ namespace Tallarex.PresentationLayer.Assets.Validation
                     object realValue = this.GetType().GetProperty(bindingPath).GetValue(this, null);
 
                     //if value is value type
-                    if (realValue.GetType().IsValueType)
+                    if (realValue != null && realValue.GetType().IsValueType)
                     {
                         validProperties.Add(bindingPath, realValue);
                         changedProperties.Add(bindingPath, realValue);
                     }
-                    else if (realValue is string)
+                    else if (memberExpression.Type == typeof(string))
                     {
                         var tmp = (realValue as string) ?? string.Empty;
                         validProperties.Add(bindingPath, tmp);
@@ -232,9 +231,8 @@ namespace Tallarex.PresentationLayer.Assets.Validation
                     object modelValue = item.Value;
                     object realValue = prop.GetValue(this, null);
 
-                    // Compares with Equals, so a stored null would throw rather than report a
-                    // change.
-                    if (!modelValue.Equals(realValue))
+                    // The static Equals also compares a stored null.
+                    if (!object.Equals(modelValue, realValue))
                     {
                         return true;
                     }
