@@ -85,6 +85,7 @@ namespace Tallarex.PresentationLayer.ViewModels
                 Point2Cross = null;
                 Point3Cross = null;
                 selectedPoint = null;
+                OnPropertyChanged(() => MousePointer);
 
                 return;
             }

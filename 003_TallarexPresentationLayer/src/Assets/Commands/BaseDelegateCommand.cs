@@ -17,7 +17,7 @@ namespace Tallarex.PresentationLayer.Assets.Commands
 
         public abstract void Execute(object parameter);
 
-        private static object syncObject = new object();
+        protected static object syncObject = new object();
 
         private static bool isBusy;
 
@@ -38,10 +38,12 @@ namespace Tallarex.PresentationLayer.Assets.Commands
                     // Iterates a copy so dead entries can be removed during the loop.
                     foreach (var item in list.ToArray())
                     {
-                        if (!item.IsAlive)
+                        // Target is read once: it is null once the command has been collected.
+                        var command = (DelegateCommand)item.Target;
+                        if (command == null)
                             list.Remove(item);
                         else
-                            ((DelegateCommand)item.Target).Refresh();
+                            command.Refresh();
                     }
                 }
             }

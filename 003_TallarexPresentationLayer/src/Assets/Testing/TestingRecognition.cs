@@ -26,7 +26,7 @@ namespace Tallarex.PresentationLayer.Assets.Testing
             int testingNumberOfApplications = rnd.Next(20, 5000);
             int testingConnectionTime = rnd.Next(70, 120);
 
-            return new RecognitionOutput(
+            RecognitionOutput output = new RecognitionOutput(
                 new ImageOutput(testingNumberOfApplications, testingConnectionTime, input.ImagePath1, 
                     new RecognizedPoint(image1.Width * 0.5, 10, new Random(DateTime.Now.Millisecond).Next(80, 100)),
                     new RecognizedPoint(image1.Width * 0.5, 20, new Random(DateTime.Now.Millisecond).Next(40, 100)),
@@ -40,6 +40,9 @@ namespace Tallarex.PresentationLayer.Assets.Testing
                     ImageOutputStatus.Ok
                 )
             );
+            image1.Dispose();
+            image2.Dispose();
+            return output;
         }
     }
 }
