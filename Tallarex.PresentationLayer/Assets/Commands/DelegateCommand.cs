@@ -8,9 +8,9 @@ namespace Tallarex.PresentationLayer.Assets.Commands
     /// </summary>
     public class DelegateCommand : BaseDelegateCommand
     {
-        public DelegateCommand(Action excecute, Func<bool> canExecute)
+        public DelegateCommand(Action execute, Func<bool> canExecute)
         {
-            this.execute = excecute;
+            this.execute = execute;
             this.canExecute = canExecute;
 
             //add this instance to list of weaks - not to reserve memory - for refreshing during IsBusy

@@ -7,9 +7,9 @@ namespace Tallarex.PresentationLayer.Assets.Commands
     /// </summary>
     public class DelegateCommand<T> : BaseDelegateCommand
     {
-        public DelegateCommand(Action<T> excecute, Func<T, bool> canExecute)
+        public DelegateCommand(Action<T> execute, Func<T, bool> canExecute)
         {
-            execute = excecute;
+            this.execute = execute;
             this.canExecute = canExecute;
         }
 

@@ -159,7 +159,7 @@ namespace Tallarex.PresentationLayer.Assets.Commands
             }
         }
 
-        public VisualDelegateCommand(Action excecute, Func<bool> canExecute) : base(excecute, canExecute)
+        public VisualDelegateCommand(Action execute, Func<bool> canExecute) : base(execute, canExecute)
         {
             setDefaults();
         }
