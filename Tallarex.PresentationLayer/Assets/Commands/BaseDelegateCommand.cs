@@ -36,12 +36,12 @@ namespace Tallarex.PresentationLayer.Assets.Commands
                 {
                     isBusy = value;
                     // Iterates a copy so dead entries can be removed during the loop.
-                    foreach (var item in list.ToArray())
+                    foreach (var item in registeredCommands.ToArray())
                     {
                         // Target is read once: it is null once the command has been collected.
                         var command = (DelegateCommand)item.Target;
                         if (command == null)
-                            list.Remove(item);
+                            registeredCommands.Remove(item);
                         else
                             command.Refresh();
                     }
@@ -49,7 +49,7 @@ namespace Tallarex.PresentationLayer.Assets.Commands
             }
         }
 
-        protected static List<WeakReference> list = new List<WeakReference>();
+        protected static List<WeakReference> registeredCommands = new List<WeakReference>();
 
         /// <summary>
         /// Event handlers run on the thread that calls this, including the thread that set IsBusy.

@@ -14,7 +14,7 @@ namespace Tallarex.PresentationLayer.Assets.Commands
             this.canExecute = canExecute;
 
             //add this instance to list of weaks - not to reserve memory - for refreshing during IsBusy
-            lock (syncObject) list.Add(new WeakReference(this));
+            lock (syncObject) registeredCommands.Add(new WeakReference(this));
 
             this.canBeDisabled = true;
         }
@@ -31,7 +31,7 @@ namespace Tallarex.PresentationLayer.Assets.Commands
 
             //add this instance to list of weaks - not to reserve memory - for refreshing during IsBusy
             if (canBeDisabled)
-                lock (syncObject) list.Add(new WeakReference(this));
+                lock (syncObject) registeredCommands.Add(new WeakReference(this));
         }
 
         public DelegateCommand(Action execute) : this(execute, () => true) { }

@@ -135,12 +135,12 @@ namespace Tallarex.PresentationLayer.Assets.Commands
         /// Last CanExecute result; starts false, so the disabled brush and image are shown until
         /// CanExecute is first queried.
         /// </summary>
-        private bool canBeExecutedChange;
+        private bool canBeExecuted;
         public Brush ForegroundBrush
         {
             get
             {
-                if (!canBeExecutedChange)
+                if (!canBeExecuted)
                     return DisabledBrush;
                 // Null hover or normal values are returned as they are; no fallback to another
                 // state.
@@ -152,7 +152,7 @@ namespace Tallarex.PresentationLayer.Assets.Commands
         {
             get
             {
-                if (!canBeExecutedChange)
+                if (!canBeExecuted)
                     return DisabledImage;
                 // With no images assigned, this is null in every state.
                 return !mouseOver ? NormalImage : HoverImage;
@@ -187,9 +187,9 @@ namespace Tallarex.PresentationLayer.Assets.Commands
             var val = base.CanExecute(parameter);
             // Raises notifications only when the result flips, because bindings call CanExecute
             // often.
-            if (canBeExecutedChange != val)
+            if (canBeExecuted != val)
             {
-                canBeExecutedChange = val;
+                canBeExecuted = val;
                 OnPropertyChanged(() => ForegroundBrush);
                 OnPropertyChanged(() => Image);
             }
