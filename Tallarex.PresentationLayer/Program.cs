@@ -105,10 +105,10 @@ namespace Tallarex.PresentationLayer
 
 
                 // A null result means the analysis failed. An empty list gets neither message.
-                var processing_results = IocFactory.Container.Resolve<IBusinessFacade>().Process(path, "results", null);
-                if (processing_results != null)
+                var processingResults = IocFactory.Container.Resolve<IBusinessFacade>().Process(path, "results", null);
+                if (processingResults != null)
                 {
-                    if (processing_results.Count > 0)
+                    if (processingResults.Count > 0)
                         logger.Info(Resources.Language.SucessfullImagesAnalysis);
                 }
                 else
@@ -139,17 +139,17 @@ namespace Tallarex.PresentationLayer
 
                     // The application object must be created before MainWindow, since its
                     // constructor registers the dispatcher provider that view models may resolve.
-                    TallarexGUIApp bm = new TallarexGUIApp();
+                    TallarexGUIApp app = new TallarexGUIApp();
 
-                    MainWindow mw = new MainWindow(resultsFile);
+                    MainWindow mainWindow = new MainWindow(resultsFile);
 
                     // Registered after the window exists so each About dialog can be owned by it.
                     IocFactory.Container.Register<IAboutDialog>(c => new AboutDialog()
                     {
-                        Owner = mw
+                        Owner = mainWindow
                     });
 
-                    bm.Run(mw);
+                    app.Run(mainWindow);
             
 
 
