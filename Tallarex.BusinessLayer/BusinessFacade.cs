@@ -18,7 +18,7 @@ namespace Tallarex.BusinessLayer
 		#region Fields
 
 		private static readonly NLog.Logger logger = NLog.LogManager.GetCurrentClassLogger();
-		private static readonly string failuredDirectoryName = "ToCheck";
+		private static readonly string faultedDirectoryName = "ToCheck";
 
 
 		#endregion Fields
@@ -65,22 +65,21 @@ namespace Tallarex.BusinessLayer
 						if (res.Status == ImageOutputStatus.Ok)
 							continue;
 
-						DirectoryInfo photoDirectoryInfo = new DirectoryInfo(res.Input.ImagesDirectory.FullName);
-						if (!FileHandler.CopyDirectory(res.Input.ImagesDirectory.FullName, directoryPath + "/" + failuredDirectoryName + "/" + res.Input.ImagesDirectory.Name, true))
+						if (!FileHandler.CopyDirectory(res.Input.ImagesDirectory.FullName, directoryPath + "/" + faultedDirectoryName + "/" + res.Input.ImagesDirectory.Name, true))
 						{
-							logger.Warn("Chyba: nebylo možné přesunout adresář s chybnými daty: " + photoDirectoryInfo.FullName);
+							logger.Warn("Chyba: nebylo možné přesunout adresář s chybnými daty: " + res.Input.ImagesDirectory.FullName);
 							continue;
 						}
 
 						// The source is deleted only after a successful copy, so a failed copy
 						// leaves the folder in place.
-						photoDirectoryInfo.Delete(true);
+						res.Input.ImagesDirectory.Delete(true);
 					}
 
 					CSVHandler csv = new CSVHandler();
 					// By now the failed folders have already been moved, so returning null here
 					// does not undo that.
-					if (!csv.StoreResults(results, dir, resultsName, failuredDirectoryName))
+					if (!csv.StoreResults(results, dir, resultsName, faultedDirectoryName))
 					{
 						return null;
 					}
