@@ -18,25 +18,25 @@ namespace Tallarex.PresentationLayer.Assets.Testing
             Bitmap image2 = new Bitmap(input.ImagePath2);
             // Decides which of the two images gets the third point; exactly one of them always
             // does.
-            bool valid1 = (DateTime.Now.Millisecond % 2) == 0;
+            bool point3OnImage1 = (DateTime.Now.Millisecond % 2) == 0;
 
-            // Counts and times are drawn from [20, 5000) and [70, 120), with the upper bound
+            // Id and weight are drawn from [20, 5000) and [70, 120), with the upper bound
             // excluded.
             Random rnd = new Random();
-            int testingNumberOfApplications = rnd.Next(20, 5000);
-            int testingConnectionTime = rnd.Next(70, 120);
+            int testingPigId = rnd.Next(20, 5000);
+            int testingPigWeight = rnd.Next(70, 120);
 
             RecognitionOutput output = new RecognitionOutput(
-                new ImageOutput(testingNumberOfApplications, testingConnectionTime, input.ImagePath1, 
+                new ImageOutput(testingPigId, testingPigWeight, input.ImagePath1, 
                     new RecognizedPoint(image1.Width * 0.5, 10, new Random(DateTime.Now.Millisecond).Next(80, 100)),
                     new RecognizedPoint(image1.Width * 0.5, 20, new Random(DateTime.Now.Millisecond).Next(40, 100)),
-                    valid1 ? new RecognizedPoint(image1.Width * 0.5, 70, new Random(DateTime.Now.Millisecond).Next(60, 100)) : null,
+                    point3OnImage1 ? new RecognizedPoint(image1.Width * 0.5, 70, new Random(DateTime.Now.Millisecond).Next(60, 100)) : null,
                     ImageOutputStatus.Ok
                 ),
-                new ImageOutput(testingNumberOfApplications, testingConnectionTime, input.ImagePath2,
+                new ImageOutput(testingPigId, testingPigWeight, input.ImagePath2,
                     new RecognizedPoint(image2.Width * 0.5, 5, new Random(DateTime.Now.Millisecond).Next(80, 100)),
                     new RecognizedPoint(image2.Width * 0.5, 40, new Random(DateTime.Now.Millisecond).Next(70, 100)),
-                    valid1 ? null : new RecognizedPoint(image2.Width * 0.5, 60, new Random(DateTime.Now.Millisecond).Next(40, 100)),
+                    point3OnImage1 ? null : new RecognizedPoint(image2.Width * 0.5, 60, new Random(DateTime.Now.Millisecond).Next(40, 100)),
                     ImageOutputStatus.Ok
                 )
             );
