@@ -83,7 +83,7 @@ namespace Tallarex.PresentationLayer.ViewModels
             // Selected later does not recolour the cross.
             if (selected)
             {
-                Brush = new SolidColorBrush(new System.Windows.Media.Color() { A = 255, R = 255, G = 255, B = 0 });
+                Brush = new SolidColorBrush(System.Windows.Media.Colors.Yellow);
             }
             else
             {
