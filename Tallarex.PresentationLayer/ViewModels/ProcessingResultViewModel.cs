@@ -329,10 +329,10 @@ namespace Tallarex.PresentationLayer.ViewModels
             {
                 if (showImage1Command == null)
                 {
-                    showImage1Command = new DelegateCommand(new Action(() =>
+                    showImage1Command = new DelegateCommand(() =>
                     {                        
                         ShowImage1(null);
-                    }));
+                    });
                 }
                 return showImage1Command;
             }
@@ -347,10 +347,10 @@ namespace Tallarex.PresentationLayer.ViewModels
             {
                 if (showImage2Command == null)
                 {
-                    showImage2Command = new DelegateCommand(new Action(()=>
+                    showImage2Command = new DelegateCommand(()=>
                     {
                         ShowImage2(null);
-                    }));
+                    });
                 }
                 return showImage2Command;
             }
