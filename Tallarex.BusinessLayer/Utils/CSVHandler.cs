@@ -39,7 +39,7 @@ namespace Tallarex.BusinessLayer.Utils
         ProcessingResult res = results[i];
         switch (res.Status)
         {
-          case ImageOutputStatus.ERROR_RECOGNITION:
+          case ImageOutputStatus.Failed:
             {
               // Empty weight and measurement columns keep the message in the sixth column, so
               // GetResults still finds it at index 5.
@@ -58,7 +58,7 @@ namespace Tallarex.BusinessLayer.Utils
                   + res.Message);
               continue;
             }
-          case ImageOutputStatus.ERROR_RESOLUTION:
+          case ImageOutputStatus.FailedScale:
             {
               // Only the weight is known here; the three measurement columns stay empty.
               string tmpContent = res.PigNumber.ToString() + SEPARATOR + res.Weight + SEPARATOR + SEPARATOR + SEPARATOR + SEPARATOR + res.Message + ENDLINE;
@@ -76,7 +76,7 @@ namespace Tallarex.BusinessLayer.Utils
                   + res.Message);
               continue;
             }
-          case ImageOutputStatus.ERROR_NO_COLOR:
+          case ImageOutputStatus.FailedInputData:
             {
               string tmpContent = res.PigNumber.ToString() + SEPARATOR + SEPARATOR + SEPARATOR + SEPARATOR + SEPARATOR + res.Message + ENDLINE;
               if (fileNameFaulted != null)
@@ -93,9 +93,9 @@ namespace Tallarex.BusinessLayer.Utils
                   + res.Message);
               continue;
             }
-          case ImageOutputStatus.OK_REVIEW:
+          case ImageOutputStatus.Ok:
             {
-              // Reviewed results always go to the main file and carry no message column, even when
+              // Ok results always go to the main file and carry no message column, even when
               // a faulted file is given.
               content +=
                   (res.PigNumber.ToString() + SEPARATOR +
@@ -108,9 +108,7 @@ namespace Tallarex.BusinessLayer.Utils
               logger.Info(String.Format(Resources.Language.StoredResult, i + 1,  results.Count, res.PigNumber));
               continue;
             }
-          // Plain OK rows are routed like errors: with a faulted file name they land in the
-          // faulted file and are logged as warnings.
-          case ImageOutputStatus.OK:
+          case ImageOutputStatus.FailedPointNotDetected:
             {
               string tmpContent =
                   (res.PigNumber.ToString() + SEPARATOR +
@@ -133,7 +131,7 @@ namespace Tallarex.BusinessLayer.Utils
                   + res.Message);
               continue;
             }
-          case ImageOutputStatus.ERROR_NO_WEIGHT:
+          case ImageOutputStatus.FailedMissingPigWeight:
             {
               // The weight column is left empty while the recognised measurements are still
               // written, so Recognition must not be null here.
@@ -158,7 +156,7 @@ namespace Tallarex.BusinessLayer.Utils
                           + res.Message);
               continue;
             }
-          case ImageOutputStatus.ERROR_MANUAL:
+          case ImageOutputStatus.FailedMissingPigId:
           {
             string tmpContent =
               (res.PigNumber.ToString() + SEPARATOR +

@@ -434,9 +434,9 @@ namespace Tallarex.PresentationLayer.ViewModels
                             ProcessingResult loadedResult = loadedResults.FirstOrDefault(x => x.PigNumber == processResult.PigNumber);
                             if (loadedResult != null)
                             {
-                                // A positive weight from the CSV overrides a missing-row status
-                                // from the processor and marks the item OK.
-                                if (processResult.Status == ImageOutputStatus.CSVFileDoesNotContainRowForPigNumber && loadedResult.Weight > 0)
+                                // A positive weight from the CSV fills in the weight the images
+                                // lacked and marks the item Ok.
+                                if (processResult.Status == ImageOutputStatus.FailedMissingPigWeight && loadedResult.Weight > 0)
                                 {
                                     processResult.Status = ImageOutputStatus.Ok;
                                     processResult.Message = Language.AnalysisOK;

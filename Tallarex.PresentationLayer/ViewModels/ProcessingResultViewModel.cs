@@ -106,10 +106,10 @@ namespace Tallarex.PresentationLayer.ViewModels
         {
             get
             {
-                // Thicknesses exist only for statuses ordered after ManualInput, so this relies on
-                // the declaration order of ImageOutputStatus; at or below it Recognition is not
-                // read and a dash is shown.
-                if (model.Status > ImageOutputStatus.ManualInput)
+                // Thicknesses exist only for statuses ordered after FailedMissingPigId, so this
+                // relies on the declaration order of ImageOutputStatus; at or below it Recognition
+                // is not read and a dash is shown.
+                if (model.Status > ImageOutputStatus.FailedMissingPigId)
                 {
                     // Rounded to two decimals with a unit, e.g. 12.345 becomes "12.35 mm" if
                     // StringHelper.Double rounds rather than truncates.
@@ -129,7 +129,7 @@ namespace Tallarex.PresentationLayer.ViewModels
         {
             get
             {
-                if (model.Status > ImageOutputStatus.ManualInput)
+                if (model.Status > ImageOutputStatus.FailedMissingPigId)
                 {
                     return StringHelper.Double(model.Recognition.GetFatThickness2(), 2) + " mm";
                 }
@@ -147,7 +147,7 @@ namespace Tallarex.PresentationLayer.ViewModels
         {
             get
             {
-                if (model.Status > ImageOutputStatus.ManualInput)
+                if (model.Status > ImageOutputStatus.FailedMissingPigId)
                 {
                     return StringHelper.Double(model.Recognition.GetMuscleThickness(), 2) + " mm";
                 }
@@ -395,7 +395,7 @@ namespace Tallarex.PresentationLayer.ViewModels
             this.model = model;
 
             //check model, if status
-            if (model.Status > ImageOutputStatus.ManualInput)
+            if (model.Status > ImageOutputStatus.FailedMissingPigId)
             {
                 // Recognised results show the model message when there is one and otherwise the
                 // generic success text.
@@ -481,14 +481,14 @@ namespace Tallarex.PresentationLayer.ViewModels
         {
             if (!HasError)
             {
-                // Only items flagged for invalid weight take the entered weight and are promoted
-                // to Success; other statuses are returned untouched.
-                if (model.Status == ImageOutputStatus.InvalidWeight)
+                // Only items missing their weight take the entered weight and are promoted to Ok;
+                // other statuses are returned untouched.
+                if (model.Status == ImageOutputStatus.FailedMissingPigWeight)
                 {
                     // Safe to parse only because HasError is false, which means the Weight rule
                     // accepted this text.
                     model.Weight = int.Parse(weight);
-                    model.Status = ImageOutputStatus.Success;
+                    model.Status = ImageOutputStatus.Ok;
                 }
                 return model;
             }
