@@ -5,7 +5,7 @@ using Tallarex.PresentationLayer.Resources;
 namespace Tallarex.PresentationLayer.ViewModels
 {
     /// <summary>
-    /// Point in bend *[composition]
+    /// One recognized point of an image, listed by its number for selection.
     /// </summary>
     public class RecognizedPointViewModel : BindableBase
     {
